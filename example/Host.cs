@@ -22,6 +22,8 @@ public static class Host
             Console.WriteLine("> " + line);
             Run(line);
         }
+        foreach (var obj in Engine.objects.ToList())
+            UnityEngine.Object.Destroy(obj);
     }
 
     /// <summary>Starts the game at MainMenu, as a new run of the program.</summary>
@@ -242,5 +244,5 @@ public static class Host
         Console.WriteLine($"  listener volume {AudioListener.volume:0.0}");
     }
 
-    static char Cell(Button cell) => cell.image.color.a == 0 ? ' ' : cell.image.sprite?.name == "zapalony" || cell.image.sprite?.name == "butlight" ? '#' : '.';
+    static char Cell(Button cell) => cell.image.color.a == 0 ? '-' : cell.image.sprite?.name == "zapalony" || cell.image.sprite?.name == "butlight" ? '#' : '.';
 }

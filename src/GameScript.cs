@@ -240,6 +240,7 @@ public class GameScript : MonoBehaviour
     }
     public void ResetProfile()
     {
+        data = null;
         MadLevelManager.MadLevelProfile.Reset();
         MadLevelManager.MadLevel.ReloadCurrent();
     }

@@ -46,7 +46,8 @@ public class SoundControl : MonoBehaviour {
             soundButton.image.sprite = soundOff;
             btext.text = "OFF";
             btext.color = Color.yellow;
-			Profile.profile.musicLastVolume = scrollbar.value;
+			if(scrollbar.value > 0.0f)
+				Profile.profile.musicLastVolume = scrollbar.value;
 			AudioListener.volume = 0.0f;
 			Profile.profile.musicPositive.Stop();
 		}
