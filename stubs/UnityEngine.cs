@@ -200,7 +200,6 @@ namespace UnityEngine
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color yellow => new Color(1f, 0.92f, 0.016f, 1f);
         public static Color black => new Color(0f, 0f, 0f, 1f);
-        public static Color white => new Color(1f, 1f, 1f, 1f);
         public override string ToString() => this.Equals(yellow) ? "yellow" : this.Equals(black) ? "black" : $"RGBA({r}, {g}, {b}, {a})";
     }
 
@@ -224,13 +223,12 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        public object state;
         public void SetBool(string name, bool value) => bools[name] = value;
-        public void Play(int stateHash) => state = stateHash;
-        public void Play(string stateName) => state = stateName;
+        public void Play(int stateHash) { }
+        public void Play(string stateName) { }
     }
 
-    public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer }
+    public enum RuntimePlatform { Android, IPhonePlayer }
 
     public static class Application
     {
@@ -299,7 +297,7 @@ namespace UnityEngine.UI
     public class Image : Behaviour
     {
         public Sprite sprite;
-        public Color color = Color.white;
+        public Color color = new Color(1f, 1f, 1f, 1f);
     }
 
     public class Button : Behaviour
