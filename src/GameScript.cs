@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.UI;
 
 public class GameScript : MonoBehaviour
@@ -200,7 +201,7 @@ public class GameScript : MonoBehaviour
                     }
                 }
                 var results = solver.Solve(r);
-                foreach (var result in results)
+                foreach (var result in results.OrderBy(path => path.Count))
                 {
                     LevelConfig.config.shortestPaths.Add(Solver.PathToString(result));
                 }
@@ -371,7 +372,20 @@ public class GameScript : MonoBehaviour
     }
     private void Ending()
     {
-        int minMovesNum = LevelConfig.config.shortestPaths[0].Split(';').Length;
+        int minMovesNum;
+        if (LevelConfig.config.shortestPaths.Count > 0)
+        {
+            minMovesNum = LevelConfig.config.shortestPaths[0].Split(';').Length;
+        }
+        else
+        {
+            var r = new int[tableSize, tableSize];
+            for (int m = 0; m < tableSize * tableSize; m++)
+            {
+                r[m / tableSize, m % tableSize] = LevelConfig.config.configArray[m];
+            }
+            minMovesNum = new Solver().Solve(r).Min(path => path.Count);
+        }
         //active WinPanel
         WinPanel.SetActive(true);
         //Animations of the panel

@@ -4,14 +4,13 @@ public class Social : MonoBehaviour {
 	public Texture2D shareImage;
 
 	/// <summary>
-	/// Each link is a javascript: snippet wrapping window.open rather than a plain address, and
-	/// OpenURL receives the whole string.
+	/// Each link is a plain address, handed to OpenURL as it stands.
 	/// </summary>
-	public static string facebookLikeURL = "javascript:void(window.open('http://www.facebook.com/plugins/likebox.php?href=https%3A%2F%2Fwww.facebook.com%2FExampleStudio&width&height=590&colorscheme=light&show_faces=true&header=true&stream=true&show_border=true&appId=YOUR_FACEBOOK_APP_ID'))";
-	public static string twitterURL = "javascript:void(window.open('https://twitter.com/ExampleStudio'))";
-	public static string androidURL = "javascript:void(window.open('http://links.example/android'))";
-	public static string appleURL = "javascript:void(window.open('http://links.example/apple'))";
-	public static string shapesLandingPageURL = "javascript:void(window.open('http://links.example/landing'))";
+	public static string facebookLikeURL = "http://www.facebook.com/plugins/likebox.php?href=https%3A%2F%2Fwww.facebook.com%2FExampleStudio&width&height=590&colorscheme=light&show_faces=true&header=true&stream=true&show_border=true&appId=YOUR_FACEBOOK_APP_ID";
+	public static string twitterURL = "https://twitter.com/ExampleStudio";
+	public static string androidURL = "http://links.example/android";
+	public static string appleURL = "http://links.example/apple";
+	public static string shapesLandingPageURL = "http://links.example/landing";
 
     /// <summary>
     /// Static and shared by every Social instance; each share button sends whatever text was last

@@ -99,7 +99,7 @@ public class Solver {
 	}
 
 	public static List<int> FindShortestPath(List<string> mainPaths, List<int> userSteps) {
-		List<int> chosen = new List<int>();
+		List<int> chosen = null;
 		foreach(string path in mainPaths) {
 			List<int> tmp = ExplodePath(path);
 			// A cell pressed twice cancels out. A user step already in the solution is removed,
@@ -112,10 +112,10 @@ public class Solver {
 			}
 			// Keeps the stored solution needing the fewest further presses; on a tie the earlier
 			// one wins. Empty mainPaths returns an empty list.
-			if(tmp.Count < chosen.Count || chosen.Count == 0)
+			if(chosen == null || tmp.Count < chosen.Count)
 				chosen = tmp;
 		}
-		return chosen;
+		return chosen ?? new List<int>();
 	}
 
 	/// <summary>

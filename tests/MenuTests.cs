@@ -143,7 +143,10 @@ public class MenuTests
             "Social MediaShare", "Social FacebookShare", "Social TwitterShare");
 
         foreach (var url in new[] { Social.facebookLikeURL, Social.twitterURL, Social.androidURL, Social.appleURL, Social.shapesLandingPageURL })
+        {
+            Assert.StartsWith("http", url);
             Assert.Contains("OpenURL " + url, output);
+        }
         Assert.Contains("Share: media '' 'Lit every cell' shareImage", output);
         Assert.Contains("Share: Facebook 'Lit every cell' shareImage", output);
         Assert.Contains("Share: Twitter 'Lit every cell' shareImage", output);

@@ -77,6 +77,18 @@ public class PlayTests
         foreach (var cell in new[] { 0, 0, 2, 2, 0, 2, 4, 6, 8 })
             Game.Press(cell / 3, cell % 3);
         Assert.Contains("WinPanel, stars lit: 2", Game.Screen());
+
+        Game.Open("SandLevel11");
+        foreach (var tip in new[] { false, true })
+        {
+            LevelConfig.config.shortestPaths.Clear();
+            if (tip)
+                Game.Run("GameScript GetTip");
+            foreach (var cell in new[] { 0, 0, 1, 7, 8, 14 })
+                Game.Press(cell / 4, cell % 4);
+            Assert.Contains("WinPanel, stars lit: 2", Game.Screen());
+            Game.Run("LevelControl ReloadLevel");
+        }
     }
 
     [Fact]
@@ -122,8 +134,7 @@ public class PlayTests
         string tip = Game.Run("GameScript GetTip");
 
         Assert.Contains("Tips: 9", tip);
-        Assert.Matches("hand on row [02], column [02]", tip);
-        Assert.DoesNotContain("hand on row 0, column 0", tip);
+        Assert.Matches("hand on row (0, column 2|1, column 1|2, column [02])", tip);
     }
 
     [Fact]
