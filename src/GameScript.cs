@@ -86,16 +86,13 @@ public class GameScript : MonoBehaviour
             star.SetActive(false);
         }
 
-        Text levelNumberTxt = txtLevelNumber.GetComponent<Text>();
         int levelNumber = MadLevelManager.MadLevel.activeConfiguration.FindLevelIndex(MadLevelManager.MadLevel.Type.Level, currentLevelName) + 1;
-        levelNumberTxt.text = levelNumber.ToString();
+        txtLevelNumber.GetComponent<Text>().text = levelNumber.ToString();
 
-        levelNumberTxt = txtBestScore.GetComponent<Text>();
         string score = data.bestScore == 0 ? "-" : data.bestScore.ToString();
-        levelNumberTxt.text = score;
+        txtBestScore.GetComponent<Text>().text = score;
 
-        levelNumberTxt = txtTipCount.GetComponent<Text>();
-        levelNumberTxt.text = Profile.profile.tipsNumber.ToString();
+        txtTipCount.GetComponent<Text>().text = Profile.profile.tipsNumber.ToString();
         
         handPosition = MadLevelManager.MadLevelProfile.GetLevelInteger(currentLevelName, "tip");
         ResetBoard();
@@ -181,8 +178,7 @@ public class GameScript : MonoBehaviour
                 {
                     int nextButton = Solver.FindNextMove(shortestPath);
                     TipsControl.UseTip();
-                    Text levelNumberTxt = txtTipCount.GetComponent<Text>();
-                    levelNumberTxt.text = Profile.profile.tipsNumber.ToString();
+                    txtTipCount.GetComponent<Text>().text = Profile.profile.tipsNumber.ToString();
                     HighlightButton(nextButton / tableSize, nextButton % tableSize);
                     MadLevelManager.MadLevelProfile.SetLevelInteger(currentLevelName, "tip", nextButton);
                     SaveBoardState();
@@ -217,7 +213,6 @@ public class GameScript : MonoBehaviour
     {
         if (data != null)
         {
-            string dataStr = string.Empty;
             if (data.moves > 0)
             {
                 data.stateArray = new int[tableSize * tableSize];
@@ -235,8 +230,7 @@ public class GameScript : MonoBehaviour
                 data.movesHistory = new List<int>();
                 data.buttonsClicked = new List<int>();
             }
-            dataStr = Serializer.SerializeObject(data);
-            MadLevelManager.MadLevelProfile.SetLevelString(currentLevelName, "playerdata", dataStr);
+            MadLevelManager.MadLevelProfile.SetLevelString(currentLevelName, "playerdata", Serializer.SerializeObject(data));
         }
     }
     public void ResetProfile()
@@ -320,8 +314,7 @@ public class GameScript : MonoBehaviour
                 }
             }
         }
-        Text levelNumberTxt = txtMovesNumber.GetComponent<Text>();
-        levelNumberTxt.text = data.moves.ToString();
+        txtMovesNumber.GetComponent<Text>().text = data.moves.ToString();
     }
 
     //Toggles buttons from selected position
@@ -342,13 +335,12 @@ public class GameScript : MonoBehaviour
             data.buttonsClicked.Add(buttonNumber);
         }
         data.moves += step;
-        Text levelNumberTxt = txtMovesNumber.GetComponent<Text>();
-        levelNumberTxt.text = data.moves.ToString();
+        txtMovesNumber.GetComponent<Text>().text = data.moves.ToString();
     }
 
     private void LevelCompleted()
     {
-        Application.targetFrameRate = 30;//on game board, 30fps is OK but Unity buttons work horrible - there is a huge delay
+        Application.targetFrameRate = Profile.defaultFrameRate;//on game board, 30fps is OK but Unity buttons work horrible - there is a huge delay
         if (highlightedButtons == activeButtons)//wygrana
         {
             Invoke("Ending", 0.2f);
