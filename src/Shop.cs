@@ -52,35 +52,35 @@ public class Shop : MonoBehaviour {
 		// Any product id not listed below leaves the count at 0, so no tips are added, but the
 		// success popup still shows.
 		if(result.isSuccess) {
-			int numberOfBags = 0;
+			int numberOfTips = 0;
             switch (result.product.id)
             {
                 case "5_tips":
-                    numberOfBags = 5;
+                    numberOfTips = 5;
                     break;
                 case "20_tips":
-                    numberOfBags = 20;
+                    numberOfTips = 20;
                     break;
                 case "10_tips":
-					numberOfBags = 10;
+					numberOfTips = 10;
 					break;
 				case "50_tips":
-					numberOfBags = 50;
+					numberOfTips = 50;
 					break;
 				case "100_tips":
-					numberOfBags = 100;
+					numberOfTips = 100;
 					break;
 				// Ad removal also grants 5 tips. The banner is destroyed only when a positive id
 				// was stored.
 				case "no_ads":
-					numberOfBags = 5;
+					numberOfTips = 5;
 					Profile.profile.showAds = false;
 					if(Profile.profile.bannerId > 0)
 						UM_AdManager.instance.DestroyBanner(Profile.profile.bannerId);
 					break;
 			}
-			TipsControl.BuyTips(numberOfBags);
-			UM_NotificationController.instance.ShowNotificationPoup("Product purchased successfully", numberOfBags + " tips added.");
+			TipsControl.BuyTips(numberOfTips);
+			UM_NotificationController.instance.ShowNotificationPoup("Product purchased successfully", numberOfTips + " tips added.");
 			Debug.Log("Product " + result.product.id + " purchase Success");
 		} else {
 			UM_NotificationController.instance.ShowNotificationPoup("Purchase failed", "Purchase failed.");
@@ -96,32 +96,32 @@ public class Shop : MonoBehaviour {
 		}
 		// Change product prices to valid ones
 		if(UM_InAppPurchaseManager.instance.IsInited) {
-			double buy5Bags = 0;
-			double buy10Bags = 0;
-			double buy20Bags = 0;
+			double price10Tips = 0;
+			double price50Tips = 0;
+			double price100Tips = 0;
 
 			foreach(UM_InAppProduct item in UM_InAppPurchaseManager.instance.InAppProducts) {
 				switch(item.id) {
 					case "10_tips":
 						txt10Tips.text = item.Price;
 						if(Application.platform == RuntimePlatform.Android)
-							buy5Bags = (double) System.Convert.ToDouble(item.AndroidTemplate.priceAmountMicros) / 1000000;
+							price10Tips = System.Convert.ToDouble(item.AndroidTemplate.priceAmountMicros) / 1000000;
 						else if(Application.platform == RuntimePlatform.IPhonePlayer)
-							buy5Bags = (double) System.Convert.ToDouble(item.IOSTemplate.price);
+							price10Tips = System.Convert.ToDouble(item.IOSTemplate.price);
 						break;
 					case "50_tips":
 						txt50Tips.text = item.Price;
 						if(Application.platform == RuntimePlatform.Android) {
-							buy10Bags = (double) System.Convert.ToDouble(item.AndroidTemplate.priceAmountMicros) / 1000000;
+							price50Tips = System.Convert.ToDouble(item.AndroidTemplate.priceAmountMicros) / 1000000;
 						} else if(Application.platform == RuntimePlatform.IPhonePlayer)
-							buy10Bags = (double) System.Convert.ToDouble(item.IOSTemplate.price);
+							price50Tips = System.Convert.ToDouble(item.IOSTemplate.price);
 						break;
 					case "100_tips":
 						txt100Tips.text = item.Price;
 						if(Application.platform == RuntimePlatform.Android) {
-							buy20Bags = (double) System.Convert.ToDouble(item.AndroidTemplate.priceAmountMicros) / 1000000;
+							price100Tips = System.Convert.ToDouble(item.AndroidTemplate.priceAmountMicros) / 1000000;
 						} else if(Application.platform == RuntimePlatform.IPhonePlayer)
-							buy20Bags = (double) System.Convert.ToDouble(item.IOSTemplate.price);
+							price100Tips = System.Convert.ToDouble(item.IOSTemplate.price);
 						break;
 					case "no_ads":
 						txtNoAds.text = item.Price;
@@ -130,12 +130,12 @@ public class Shop : MonoBehaviour {
 			}
 			// Only the 10-tip price guards the division. The bigger packs are compared with the
 			// same number of tips bought as 10-tip packs.
-			if(buy5Bags > 0) {
+			if(price10Tips > 0) {
 				if(Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
 					// Example: 10 tips at 2.00 and 100 tips at 15.00 give ceil((1 - 15 / (10 * 2))
 					// * 100), which is "Save 25%".
-					txt50PackDiscount.text = "Save " + System.Math.Ceiling((1-(buy10Bags / (5*buy5Bags)))*100) + "%";
-					txt100PackDiscount.text = "Save " + System.Math.Ceiling((1-(buy20Bags / (10*buy5Bags)))*100) + "%";
+					txt50PackDiscount.text = "Save " + System.Math.Ceiling((1-(price50Tips / (5*price10Tips)))*100) + "%";
+					txt100PackDiscount.text = "Save " + System.Math.Ceiling((1-(price100Tips / (10*price10Tips)))*100) + "%";
 					img50PackDiscount.SetActive(true);
 					img100PackDiscount.SetActive(true);
 				}
