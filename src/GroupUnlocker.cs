@@ -22,7 +22,7 @@ public class GroupUnlocker : MonoBehaviour
                 MadLevelManager.MadLevel.ReloadCurrent();
             }
             currentStarCount += StarsUtil.CountAcquiredStars(levelName);
-            needForUnlockStarCount += (int)(StarsUtil.CountAvailableStars(levelNames[i]) * requiredPercentage);
+            needForUnlockStarCount += (int)(StarsUtil.CountAvailableStars(levelName) * requiredPercentage);
         }
         score.text = currentStarCount.ToString();
     }

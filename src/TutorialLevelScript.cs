@@ -241,10 +241,10 @@ public class TutorialLevelScript : MonoBehaviour {
 
 	public void HandMove(int x, int y) {
 		Button b = buttonyPo[x,y];
-		Vector3 z = b.transform.localPosition;
+		Vector3 handPos = b.transform.localPosition;
 		// Keeps the hand's own z so only its x and y follow the button.
-		z.Set(z.x, z.y, hand.transform.localPosition.z);
-		hand.transform.localPosition = z;
+		handPos.Set(handPos.x, handPos.y, hand.transform.localPosition.z);
+		hand.transform.localPosition = handPos;
 		hand.SetActive(true);
 	}
 
